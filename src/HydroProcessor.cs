@@ -11,9 +11,9 @@ namespace Elutator.RTTrainer
 
         private class LinearRegress
         {
-            private MathNet.Numerics.LinearAlgebra.Generic.Vector<double> coef;
+            private MathNet.Numerics.LinearAlgebra.Vector<double> coef;
             private double sigma;
-            public MathNet.Numerics.LinearAlgebra.Generic.Vector<double> Coef
+            public MathNet.Numerics.LinearAlgebra.Vector<double> Coef
             {
                 get { return coef; }
             }
@@ -25,7 +25,7 @@ namespace Elutator.RTTrainer
             {
                 // Ordinary least squares: coef = (X^T X)^-1 X^T y; the inverse fails or yields
                 // non-finite values when columns are collinear, e.g. all x equal.
-                var Xt = (MathNet.Numerics.LinearAlgebra.Generic.Matrix<double>)inX;
+                var Xt = (MathNet.Numerics.LinearAlgebra.Matrix<double>)inX;
                 var IXX = Xt.TransposeThisAndMultiply(Xt).Inverse();
                 var XY = Xt.LeftMultiply(inY);
 
@@ -812,7 +812,7 @@ namespace Elutator.RTTrainer
                         ph.Modifications = getModifications(ph.Sequence, ph.strModifications);
                         // getModifications only writes 0 or 1, so this check never excludes
                         // anything as written.
-                        if (ph.Modifications.Contains(255))
+                        if (ph.Modifications.Contains((byte)255))
                         {
                             continue; // exclude sequences with unacceptable modifications
                         }

@@ -11,7 +11,7 @@ using System.Xml;
 
 using ZedGraph;
 
-using CYDARIO.Elutator.RT;
+using IMP_SOLDATRO.Elutator.RT;
 
 
 namespace Elutator.RTTrainer
@@ -91,7 +91,7 @@ namespace Elutator.RTTrainer
 
       // Generate a red fitting line without symbols
       LineItem myCurve = pane.AddCurve("Fitting",
-          flist, Color.Red, SymbolType.Empty);
+          flist, Color.Red, SymbolType.None);
       myCurve.Line.Width = 2.0F;
       myCurve.Symbol.Fill = new Fill(Color.White);
 
@@ -158,6 +158,14 @@ namespace Elutator.RTTrainer
 
         return s.ToString();
       }
+    }
+
+    /// <summary>
+    /// The tooltip of a point: its peptide, hydrophobicity and retention time.
+    /// </summary>
+    string MyPointValueHandler(ZedGraphControl control, GraphPane pane, CurveItem curve, int iPt) {
+      PointPair pt = curve[iPt];
+      return string.Format("{0}\r\nHydrophobicity = {1:F2}; RT = {2:F2} min", PeptideHit2seq(pt.Tag), pt.X, pt.Y);
     }
 
     void MyContextMenuBuilder(ZedGraphControl control, ContextMenuStrip menuStrip, Point mousePt, ZedGraphControl.ContextMenuObjectState objState) {
