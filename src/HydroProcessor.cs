@@ -230,8 +230,8 @@ namespace Elutator.RTTrainer
                     return;
                 }
 
-                // Arrays are sized before unscorable hits are removed, so trailing slots stay zero
-                // and are still fed to Train1 alongside the remaining values.
+                // Arrays are sized before unscorable hits are removed and cut to the scored hits
+                // before Train1.
                 var tdh = new double[hits.Count()];
                 var tdt = new double[hits.Count()];
                 for (int iHit = 0; iHit < hits.Count(); iHit++)
@@ -249,6 +249,8 @@ namespace Elutator.RTTrainer
                     tdh[iHit] = hhh.Value;
                     tdt[iHit] = hits[iHit].RetentionTime;
                 }
+                Array.Resize(ref tdh, hits.Count());
+                Array.Resize(ref tdt, hits.Count());
                 var tmpLinF = new LinearRegress();
                 tmpLinF.Train1(tdh, tdt);
                 // If the fit could not be made (fewer than 2 scored hits), no residual-based
@@ -302,7 +304,7 @@ namespace Elutator.RTTrainer
             new Regex(@"T(\d+)[(]Phospho[)]")
         };
         private static Regex[] reggieModifPhSite = new Regex[2] {
-            new Regex(@"S(\d+)[(]Phospho[)]:\s(\d*\.?\d*)"),
+            new Regex(@"S(\d+)[(]Phospho[)]:\s(\d+\.?\d*)"),
             new Regex(@"T(\d+)[(]Phospho[)]:\s(\d+\.?\d*)")
         };
 
@@ -392,8 +394,6 @@ namespace Elutator.RTTrainer
                         {
                             continue;
                         }
-                        // The serine pattern allows an empty probability group, which makes
-                        // double.Parse throw here.
                         double posProb = double.Parse(m2.Groups[2].Value);
                         if (posProb < SiteLocationThreshold)
                         {
@@ -792,9 +792,8 @@ namespace Elutator.RTTrainer
 
                     hitsw.Add(ph);
                 }
-                // FDR filtering needs both a score and a protein column; a value of 0 (column
-                // first) is also treated as absent here.
-                if (icols[3] > 0 && icols[5] > 0)
+                // FDR filtering needs both a score and a protein column.
+                if (icols[3] >= 0 && icols[5] >= 0)
                 {
                     hitsw = CalculateFDRforPSMs(hitsw);
                     int resultIdx = CalculateReliableLastIdx(hitsw, limitFDR);
