@@ -151,6 +151,8 @@ namespace IMP_SOLDATRO.Elutator.RT
             double step = InitialStep;
             int pass = 0;
             bool stopped = false;
+            // the error of the last completed pass; a stopped pass is not written
+            double passErr = err;
             while (step >= MinStep && !stopped)
             {
                 bool gain = false;
@@ -180,6 +182,7 @@ namespace IMP_SOLDATRO.Elutator.RT
                     break;
                 }
                 pass++;
+                passErr = err;
                 if (!gain)
                 {
                     step /= 2;
@@ -190,7 +193,7 @@ namespace IMP_SOLDATRO.Elutator.RT
                 lastModelFile = file;
             }
             logger.WriteLine(stopped ? "Optimization stopped after {0} passes; RMSD = {1:F4} min"
-                : "Optimization finished after {0} passes; RMSD = {1:F4} min", pass, err);
+                : "Optimization finished after {0} passes; RMSD = {1:F4} min", pass, passErr);
         }
 
         private string WriteModel()
