@@ -114,5 +114,12 @@ namespace Elutator.RTTrainer.Tests
                 Assert.StartsWith("1 files", Get<TextBox>(form, "textBoxSummary").Text);
             }
         }
+
+        [Fact]
+        public void Help_FileBesideTheProgramIsAnHtmlHelpFile()
+        {
+            string path = Path.Combine(Path.GetDirectoryName(new Uri(typeof(TrainGUIForm).Assembly.CodeBase).LocalPath), "ElutatorRT.chm");
+            Assert.Equal("ITSF", new string(File.ReadAllBytes(path).Take(4).Select(b => (char)b).ToArray()));
+        }
     }
 }
