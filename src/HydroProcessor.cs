@@ -42,8 +42,8 @@ namespace Elutator.RTTrainer
                 }
                 // Residual standard error divides by n minus the number of coefficients; e.g. 12
                 // points and 2 columns give sqrt(SSE / 10). Callers require at least 2 (or 3)
-                // points, so with exactly that many the divisor is zero.
-                sigma = Math.Sqrt(s / (inY.Count - Xt.ColumnCount));
+                // points; with exactly that many the fit is exact and the divisor is kept at 1.
+                sigma = Math.Sqrt(s / Math.Max(inY.Count - Xt.ColumnCount, 1));
             }
             private MathNet.Numerics.LinearAlgebra.Double.DenseMatrix ConstructInX(double[] x)
             {
@@ -560,7 +560,9 @@ namespace Elutator.RTTrainer
             {
                 stabilizerCutIdx1 = 0;
             }
-            var stabilizerCutIdx = featuresR1Sorted.FindIndex(stabilizerCutIdx1, r => r.runtimeFDR > toFDR) - 1;
+            // With no hit above the limit, the first crossing is past the end of the list.
+            var stabilizerCutIdx = featuresR1Sorted.FindIndex(stabilizerCutIdx1, r => r.runtimeFDR > toFDR);
+            stabilizerCutIdx = (stabilizerCutIdx < 0 ? featuresR1Sorted.Count : stabilizerCutIdx) - 1;
             if (stabilizerCutIdx < 0)
             {
                 stabilizerCutIdx = 0;

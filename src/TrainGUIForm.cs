@@ -564,9 +564,14 @@ namespace Elutator.RTTrainer
 
       // The stopper is created before the task starts, so Run sees the same instance that Stop and
       // FormClosing later set. The continuation runs whether Run finishes, is stopped or throws,
-      // so the GUI is always unlocked.
+      // so the GUI is always unlocked; an exception from Run is logged first.
       optWorkTask = Task.Factory.StartNew(() => optWork.Run(optWorkStopper));
-      optWorkTask.ContinueWith(task => OnOptRunFinished());
+      optWorkTask.ContinueWith(task => {
+        if (task.IsFaulted) {
+          ((ISSRCalcLogger)logger).WriteLine("Optimization failed: {0}", task.Exception.GetBaseException().Message);
+        }
+        OnOptRunFinished();
+      });
 
       LockGUIInterface();
       IndicatorState = 1;
@@ -612,15 +617,15 @@ namespace Elutator.RTTrainer
       if (optWorkStopper != null) {
         optWorkStopper.StopRequested = true;
         buttonStop.Enabled = false;
+        IndicatorState = 3;
       }
-      // The indicator switches to the STOPPING blink even when no stopper exists.
-      IndicatorState = 3;
     }
 
     private bool bFormMustBeClosed = false;
     private void TrainGUIForm_FormClosing(object sender, FormClosingEventArgs e) {
-      if (optWorkTask != null && optWorkStopper != null) {
-        optWorkStopper.StopRequested = true;
+      if (optWorkTask != null) {
+        // A Test run has no stopper; its close waits for the check to end.
+        if (optWorkStopper != null) optWorkStopper.StopRequested = true;
         buttonStop.Enabled = false;
         labelIndicator.Text = "STOPPING";
         IndicatorState = 3;

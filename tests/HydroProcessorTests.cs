@@ -86,9 +86,13 @@ namespace Elutator.RTTrainer.Tests
             rows.Add(TestData.Row(2000, 33, "MLMEGAK", 30.0, "P40", "M1(Oxidation)"));
             rows.Add(TestData.Row(2001, 34, "MLMEGVK", 30.0, "P41", "M1(Oxidation); M3(Oxidation)"));
             string file = TestData.Write(dir, "scorefirst.txt", "Amanda Score\tFirst Scan\tAnnotated Sequence\tRT [min]\tProtein Accessions\tModifications", rows);
+            string noDecoy = TestData.Write(dir, "nodecoy.txt", "First Scan\tAnnotated Sequence\tRT [min]\tAmanda Score\tProtein Accessions",
+                Targets(p, (i, s) => TestData.Row(i + 1, s, TestData.Rt(s), 1000 - i, "P" + i)));
 
-            Load(0.0, file);
+            Load(0.0, file, noDecoy);
 
+            // the running FDR never passes the limit, so every hit is reliable
+            Assert.Equal(30, holder.GetOptData(noDecoy).hits.Count);
             var hits = holder.GetOptData(file).hits;
             Assert.Equal(31, hits.Count);
             Assert.DoesNotContain(hits, h => h.Sequence == p[30] || h.Sequence == p[31] || h.Sequence == "MLMEGAK");

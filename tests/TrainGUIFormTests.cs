@@ -116,6 +116,28 @@ namespace Elutator.RTTrainer.Tests
         }
 
         [Fact]
+        public void Close_DuringPreOptimizationTestsWaitsForThemToEnd()
+        {
+            string a = TestData.OnLine(dir, "a.txt", 30, 7);
+            using (var form = Start())
+            {
+                Get<ListView>(form, "listView_InFiles").Items.Add(a);
+                Call(form, "buttonApply_Click", null, EventArgs.Empty);
+
+                Call(form, "buttonTest_Click", null, EventArgs.Empty);
+                form.Close();
+
+                Assert.False(form.IsDisposed);
+                for (int i = 0; i < 500 && !form.IsDisposed; i++)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(10);
+                }
+                Assert.True(form.IsDisposed);
+            }
+        }
+
+        [Fact]
         public void Help_FileBesideTheProgramIsAnHtmlHelpFile()
         {
             string path = Path.Combine(Path.GetDirectoryName(new Uri(typeof(TrainGUIForm).Assembly.CodeBase).LocalPath), "ElutatorRT.chm");
